@@ -28,6 +28,12 @@ namespace com.torlario.tms.security.plugin.oauth
         /// </summary>
         private static string halogenPath = "Software\\Examplesoft\\Outlook Plugin 17.1";
 
+        static OAuthProxy()
+        {
+            // Makes the appSettings writable before the first write below.
+            WritableAppSettings.Install();
+        }
+
         public OAuthProxy(CallContext currentCallContext)
         {
             // Reloads log4net configuration on every construction, before the registry read below

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace Tests.Support
+{
+    /// <summary>
+    /// Acts on a window as a user would once it is open: a timer on the test's thread, which
+    /// keeps ticking inside a modal dialog's message loop.
+    /// </summary>
+    public static class Ui
+    {
+        public static void When<T>(Action<T> act, Func<T, bool> match = null) where T : Form
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
+                if (form != null)
+                {
+                    timer.Dispose();
+                    act(form);
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Closes the next message box with the button of the given text, and hands on the
+        /// message it showed.
+        /// </summary>
+        public static void Answer(string button, Action<string> shown = null)
+        {
+            When<Form>(box =>
+            {
+                shown?.Invoke((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                box.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
+            }, f => f.GetType().Name == "MessageBoxForm");
+        }
+
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).First();
+        }
+
+        public static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+    }
+}
