@@ -203,6 +203,7 @@ namespace com.torlario.tms.security.plugin.oauth
                     respToken = (HttpWebResponse)refreshWebRequest.GetResponse();
                     StreamReader sr = new StreamReader(respToken.GetResponseStream());
                     respBody = sr.ReadToEnd();
+                    respToken.Close();
                 }
                 catch (WebException e)
                 {
@@ -322,6 +323,7 @@ namespace com.torlario.tms.security.plugin.oauth
                     HttpWebResponse respToken = (HttpWebResponse)respRequest.GetResponse();
                     StreamReader sr = new StreamReader(respToken.GetResponseStream());
                     respBody = sr.ReadToEnd();
+                    respToken.Close();
                 }
                 catch (Exception ex)
                 {
