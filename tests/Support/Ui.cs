@@ -14,14 +14,22 @@ namespace Tests.Support
     {
         public static void When<T>(Action<T> act, Func<T, bool> match = null) where T : Form
         {
+            T form = null;
+            When(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)))) != null, () => act(form));
+        }
+
+        /// <summary>
+        /// Runs act on the test's thread once ready says so.
+        /// </summary>
+        public static void When(Func<bool> ready, Action act)
+        {
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)));
-                if (form != null)
+                if (ready())
                 {
                     timer.Dispose();
-                    act(form);
+                    act();
                 }
             };
             timer.Start();

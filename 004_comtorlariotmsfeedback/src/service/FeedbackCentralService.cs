@@ -3,7 +3,7 @@ using com.torlario.tms.common;
 using com.torlario.tms.feedback.service.Properties;
 using com.torlario.tms.security.plugin.oauth;
 using System.Collections.Generic;
-using com.torlario.tms.common.listener.ResultEventArgs;
+using static com.torlario.tms.common.listener.ResultEventArgs;
 using System;
 using System.Configuration;
 using com.torlario.tms.feedback.view;
