@@ -19,13 +19,14 @@ namespace Tests
         /// <summary>
         /// Signs in through the dialog as a user would, when the next request shows it.
         /// </summary>
-        public static void SignInWhenAsked()
+        public static void SignInWhenAsked(string url = null)
         {
+            url = url ?? Server.Url;
             Ui.When<KeyCloakAuth>(dialog =>
             {
-                Ui.Find<TextBox>(dialog, "txtUrl").Text = Server.Url;
+                Ui.Find<TextBox>(dialog, "txtUrl").Text = url;
                 Ui.Find<Button>(dialog, "btnFind").PerformClick();
-                Ui.Find<TextBox>(dialog, "txtCode").Text = Server.SignInCode();
+                Ui.Find<TextBox>(dialog, "txtCode").Text = Server.SignInCode(url);
                 Ui.Find<Button>(dialog, "btnOk").PerformClick();
             });
         }

@@ -48,6 +48,23 @@ namespace Tests.Support
             }, f => f.GetType().Name == "MessageBoxForm");
         }
 
+        /// <summary>
+        /// Lets the test's thread handle its messages until done says so.
+        /// </summary>
+        public static void Pump(Func<bool> done)
+        {
+            DateTime until = DateTime.Now.AddSeconds(30);
+            while (!done())
+            {
+                if (DateTime.Now > until)
+                {
+                    throw new TimeoutException();
+                }
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
         public static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).First();

@@ -27,6 +27,7 @@ using System.Text;
 using System.Security;
 using com.torlario.tms.feedback.service;
 using com.torlario.tms.feedback.model;
+using com.torlario.tms.security.plugin.oauth;
 using Exception = System.Exception;
 
 namespace OFCI
@@ -391,12 +392,12 @@ namespace OFCI
                     if (ConfigurationManager.AppSettings["siteUrl"] != null &&
                          ConfigurationManager.AppSettings["siteUrl"].Length > 0)
                     {
-                        menuXml.Append("<button label=\"" + Properties.Resources.ResourceManager.GetString("feedbackTypeMenuItemReset", Common.GetCulture()) + "\" id=\"btnReset\" onAction=\"OnAction\" />");
+                        menuXml.Append("<button label=\"" + SecurityElement.Escape(Properties.Resources.ResourceManager.GetString("feedbackTypeMenuItemReset", Common.GetCulture())) + "\" id=\"btnReset\" onAction=\"OnAction\" />");
                     }
                     // Insert Help item always
-                    menuXml.Append("<button label=\"" + Properties.Resources.ResourceManager.GetString("feedbackTypeMenuItemHelp", Common.GetCulture()) + "\" id=\"btnHelp\" imageMso=\"Help\" onAction=\"OnAction\" />");
+                    menuXml.Append("<button label=\"" + SecurityElement.Escape(Properties.Resources.ResourceManager.GetString("feedbackTypeMenuItemHelp", Common.GetCulture())) + "\" id=\"btnHelp\" imageMso=\"Help\" onAction=\"OnAction\" />");
                     // Insert About item always
-                    menuXml.Append("<button label=\"" + Properties.Resources.ResourceManager.GetString("feedbackTypeMenuItemAbout", Common.GetCulture()) + "\" id=\"btnAbout\" onAction=\"OnAction\" />");
+                    menuXml.Append("<button label=\"" + SecurityElement.Escape(Properties.Resources.ResourceManager.GetString("feedbackTypeMenuItemAbout", Common.GetCulture())) + "\" id=\"btnAbout\" onAction=\"OnAction\" />");
                 }
 
                 menuXml.Append("</menu>");
@@ -528,8 +529,8 @@ namespace OFCI
                 ConfigurationManager.AppSettings["siteUrl"] = "";
                 ConfigurationManager.AppSettings["accessToken"] = "";
                 ConfigurationManager.AppSettings["refreshToken"] = "";
-                // The false argument keeps a missing key from throwing.
-                Registry.CurrentUser.DeleteSubKeyTree(halogenRegPath, false);
+                // Deletes the key that OAuthProxy keeps the tokens in.
+                OAuthProxy.DeleteAuthinticationDataFromConfigurationManager();
             }
             catch (Exception ex)
             {

@@ -633,6 +633,10 @@ namespace com.torlario.windows.outlook.plugin {
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "10.0.0.0")]
 	[DebuggerNonUserCodeAttribute()]
 	internal sealed class ThisRibbonCollection : Microsoft.Office.Tools.Ribbon.RibbonCollectionBase {
+		internal ThisRibbonCollection(Microsoft.Office.Tools.Ribbon.RibbonFactory factory) :
+			base(factory) {
+		}
+
 		internal ThisRibbonCollection this[Microsoft.Office.Interop.Outlook.Inspector inspector] {
 			get { return this.GetRibbonContextCollection<ThisRibbonCollection>(inspector); }
 		}
