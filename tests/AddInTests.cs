@@ -208,5 +208,38 @@ namespace Tests
             Assert.Contains("Starting Outlook...", log);
             Assert.Contains("Terminating Outlook...", log);
         }
+
+        [Fact]
+        public void InstallerMergesOnlyExistingKeys()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ofci-install-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".dll.config")))
+            {
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            }
+            File.WriteAllText(Path.Combine(dir, "site.config"),
+                "<appSettings><add key=\"helpURL\" value=\"http://127.0.0.1:8080/help\" /><add key=\"newKey\" value=\"x\" /></appSettings>");
+            AppDomain domain = AppDomain.CreateDomain("installer", null, new AppDomainSetup { ApplicationBase = dir });
+            try
+            {
+                domain.DoCallBack(() =>
+                {
+                    Ui.Answer("OK", every: true);
+                    string here = AppDomain.CurrentDomain.BaseDirectory;
+                    InstallUtil.Program.Install(Path.Combine(here, "OFCI.dll"), new[] { "/SourceDir=" + here, "/ConfigFile=site.config" });
+                });
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+
+            Dictionary<string, string> settings = XDocument.Load(Path.Combine(dir, "OFCI.dll.config")).Root.Element("appSettings").Elements("add")
+                .ToDictionary(a => (string)a.Attribute("key"), a => (string)a.Attribute("value"));
+            Assert.Equal("http://127.0.0.1:8080/help", settings["helpURL"]);
+            Assert.Equal("en-US", settings["defaultCulture"]);
+            Assert.False(settings.ContainsKey("newKey"));
+        }
     }
 }

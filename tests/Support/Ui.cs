@@ -12,23 +12,26 @@ namespace Tests.Support
     /// </summary>
     public static class Ui
     {
-        public static void When<T>(Action<T> act, Func<T, bool> match = null) where T : Form
+        public static void When<T>(Action<T> act, Func<T, bool> match = null, bool every = false) where T : Form
         {
             T form = null;
-            When(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)))) != null, () => act(form));
+            When(() => (form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (match == null || match(f)))) != null, () => act(form), every);
         }
 
         /// <summary>
-        /// Runs act on the test's thread once ready says so.
+        /// Runs act on the test's thread once ready says so, or every time with every.
         /// </summary>
-        public static void When(Func<bool> ready, Action act)
+        public static void When(Func<bool> ready, Action act, bool every = false)
         {
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 if (ready())
                 {
-                    timer.Dispose();
+                    if (!every)
+                    {
+                        timer.Dispose();
+                    }
                     act();
                 }
             };
@@ -36,16 +39,16 @@ namespace Tests.Support
         }
 
         /// <summary>
-        /// Closes the next message box with the button of the given text, and hands on the
-        /// message it showed.
+        /// Closes the next message box, or every one with every, with the button of the given
+        /// text, and hands on the message it showed.
         /// </summary>
-        public static void Answer(string button, Action<string> shown = null)
+        public static void Answer(string button, Action<string> shown = null, bool every = false)
         {
             When<Form>(box =>
             {
                 shown?.Invoke((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
                 box.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
-            }, f => f.GetType().Name == "MessageBoxForm");
+            }, f => f.GetType().Name == "MessageBoxForm", every);
         }
 
         /// <summary>
