@@ -23,7 +23,7 @@ namespace Tests
     {
         private const string Body = @"{\rtf1\ansi{\fonttbl\f0 Arial;}\f0 The release went out on time.\par}";
 
-        private static void Run(Action body)
+        private static void Run(Action<string[]> body)
         {
             _ = Server.Url + Server.LegacyUrl + Server.FeedbackFile;
             AddInDomain.Run(body);
@@ -51,7 +51,7 @@ namespace Tests
         [Fact]
         public void CustomUIForEachWindow()
         {
-            Run(() =>
+            Run(_ =>
             {
                 Outlook outlook = new Outlook(false);
                 Assert.Contains("id=\"mnuSendFeedbackHome\"", outlook.CustomUI("Microsoft.Outlook.Explorer"));
@@ -72,7 +72,7 @@ namespace Tests
         [Fact]
         public void HomeMenuListsTheServersTypesThenResetHelpAbout()
         {
-            Run(() =>
+            Run(_ =>
             {
                 SignInTests.SignOut();
                 Outlook outlook = new Outlook(false, Mail());
@@ -119,7 +119,7 @@ namespace Tests
         [Fact]
         public void ResetAfterYesForgetsTheSignIn()
         {
-            Run(() =>
+            Run(_ =>
             {
                 Session.SignIn();
                 Outlook outlook = new Outlook(false, Mail());
@@ -144,7 +144,7 @@ namespace Tests
         [Fact]
         public void HelpWithoutHelpUrlTellsTheUser()
         {
-            Run(() =>
+            Run(_ =>
             {
                 Outlook outlook = new Outlook(false);
                 string told = null;
@@ -158,7 +158,7 @@ namespace Tests
         [Fact]
         public void Outlook2007ToolbarListsTheTypesAndOpensTheForm()
         {
-            Run(() =>
+            Run(_ =>
             {
                 SignInTests.SignOut();
                 Outlook outlook = new Outlook(true, Mail());
@@ -189,7 +189,7 @@ namespace Tests
         [Fact]
         public void Outlook2007ToolbarPositionIsKeptAndTheLogWritten()
         {
-            Run(() =>
+            Run(_ =>
             {
                 Outlook outlook = new Outlook(true);
                 StandInCommandBar toolbar = outlook.Toolbar("Feedback Central");
@@ -199,7 +199,7 @@ namespace Tests
                 toolbar.RowIndex = 2;
                 outlook.Close();
             });
-            Run(() =>
+            Run(_ =>
             {
                 StandInCommandBar toolbar = new Outlook(true).Toolbar("Feedback Central");
                 Assert.Equal(new[] { 47, 310, 2 }, new[] { toolbar.Top, toolbar.Left, toolbar.RowIndex });

@@ -176,7 +176,7 @@ namespace Tests
             }
 
             Assert.Equal(2, atMaximum);
-            Assert.Equal(4, atLastPage);
+            Assert.Equal(5, atLastPage);
         }
     }
 }

@@ -46,14 +46,14 @@ namespace OutlookStandIn
     /// </summary>
     public class AddInDomain : MarshalByRefObject
     {
-        public static void Run(Action body)
+        public static void Run(Action<string[]> body, params string[] args)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             AppDomainSetup setup = new AppDomainSetup { ApplicationBase = dir, ConfigurationFile = Path.Combine(dir, "OFCI.dll.config") };
             AppDomain domain = AppDomain.CreateDomain("OFCI", null, setup);
             try
             {
-                string error = ((AddInDomain)domain.CreateInstanceAndUnwrap(typeof(AddInDomain).Assembly.FullName, typeof(AddInDomain).FullName)).Execute(body);
+                string error = ((AddInDomain)domain.CreateInstanceAndUnwrap(typeof(AddInDomain).Assembly.FullName, typeof(AddInDomain).FullName)).Execute(body, args);
                 if (error != null)
                 {
                     throw new Exception(error);
@@ -65,12 +65,12 @@ namespace OutlookStandIn
             }
         }
 
-        public string Execute(Action body)
+        public string Execute(Action<string[]> body, string[] args)
         {
             try
             {
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                body();
+                body(args);
                 return null;
             }
             catch (Exception e)

@@ -25,7 +25,7 @@ namespace Halogen.Controls
             text.AutoSize = true;
             text.Margin = new Padding(3, 5, 0, 3);
             removeMark.Name = "removeMark";
-            removeMark.Text = "\u00D7";
+            removeMark.Image = RemoveImage();
             removeMark.FlatStyle = FlatStyle.Flat;
             removeMark.FlatAppearance.BorderSize = 0;
             removeMark.Size = new System.Drawing.Size(20, 20);
@@ -45,6 +45,18 @@ namespace Halogen.Controls
         {
             get { return removeMark.Visible; }
             set { removeMark.Visible = value; }
+        }
+
+        private static System.Drawing.Image RemoveImage()
+        {
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(10, 10);
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+            using (System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.DimGray, 2))
+            {
+                graphics.DrawLine(pen, 1, 1, 8, 8);
+                graphics.DrawLine(pen, 8, 1, 1, 8);
+            }
+            return bitmap;
         }
     }
 }

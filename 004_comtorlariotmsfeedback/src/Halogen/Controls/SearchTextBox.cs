@@ -1,13 +1,14 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Halogen.Controls
 {
     /// <summary>
     /// A search box: shows its inactive text while it is empty and unfocused, offers suggestions
-    /// from its custom source once the minimum number of characters is typed, and shows a busy
-    /// mark while a search runs.
+    /// from its custom source, in a list under it, once the minimum number of characters is typed,
+    /// and shows a busy mark while a search runs. Choosing a suggestion puts it in the box.
     /// </summary>
     public class SearchTextBox : TextBox
     {
@@ -15,6 +16,7 @@ namespace Halogen.Controls
         private readonly Label inactiveLabel = new Label();
         private readonly Label busyMark = new Label();
         private readonly PictureBox icon = new PictureBox();
+        private readonly ListBox suggestions = new ListBox();
 
         public SearchTextBox(int minimumCharacters)
         {
@@ -30,6 +32,19 @@ namespace Halogen.Controls
             icon.Dock = DockStyle.Right;
             icon.Width = 18;
             icon.Image = SearchIcon();
+            suggestions.Name = "suggestions";
+            suggestions.Visible = false;
+            suggestions.Click += (s, e) =>
+            {
+                if (suggestions.SelectedItem != null)
+                {
+                    string chosen = (string)suggestions.SelectedItem;
+                    suggestions.Visible = false;
+                    Text = chosen;
+                    SelectionStart = TextLength;
+                    Focus();
+                }
+            };
             Controls.Add(inactiveLabel);
             Controls.Add(busyMark);
             Controls.Add(icon);
@@ -70,6 +85,7 @@ namespace Halogen.Controls
             {
                 AutoCompleteSource = AutoCompleteSource.CustomSource;
                 AutoCompleteMode = value && TextLength >= minimumCharacters ? AutoCompleteMode.Suggest : AutoCompleteMode.None;
+                ShowSuggestions(AutoCompleteMode != AutoCompleteMode.None && Focused);
             }
         }
 
@@ -111,6 +127,23 @@ namespace Halogen.Controls
         private void ShowInactiveText()
         {
             inactiveLabel.Visible = TextLength == 0 && !Focused;
+        }
+
+        private void ShowSuggestions(bool show)
+        {
+            Form form = FindForm();
+            if (!show || form == null || AutoCompleteCustomSource.Count == 0)
+            {
+                suggestions.Visible = false;
+                return;
+            }
+            form.Controls.Add(suggestions);
+            suggestions.Items.Clear();
+            suggestions.Items.AddRange(AutoCompleteCustomSource.Cast<string>().ToArray());
+            Point below = form.PointToClient(PointToScreen(new Point(0, Height)));
+            suggestions.SetBounds(below.X, below.Y, Width, Math.Min(8, suggestions.Items.Count) * suggestions.ItemHeight + 6);
+            suggestions.Visible = true;
+            suggestions.BringToFront();
         }
 
         private static Image SearchIcon()
