@@ -112,6 +112,11 @@ namespace Tests
                 Choose(outlook, menu[5], outlook.Explorer);
                 Assert.Contains("Version 17.1", title);
 
+                // Each opening asks the server again; the connections it used are given back.
+                DateTime again = DateTime.Now;
+                Assert.Equal(6, Menu(outlook, "mnuSendFeedbackHome", outlook.Explorer).Count);
+                Assert.True(DateTime.Now - again < TimeSpan.FromSeconds(20));
+
                 outlook.Close();
             });
         }
@@ -189,6 +194,8 @@ namespace Tests
         [Fact]
         public void Outlook2007ToolbarPositionIsKeptAndTheLogWritten()
         {
+            string logFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ofci.log");
+            File.Delete(logFile);
             Run(_ =>
             {
                 Outlook outlook = new Outlook(true);
@@ -204,7 +211,7 @@ namespace Tests
                 StandInCommandBar toolbar = new Outlook(true).Toolbar("Feedback Central");
                 Assert.Equal(new[] { 47, 310, 2 }, new[] { toolbar.Top, toolbar.Left, toolbar.RowIndex });
             });
-            string log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ofci.log"));
+            string log = File.ReadAllText(logFile);
             Assert.Contains("Starting Outlook...", log);
             Assert.Contains("Terminating Outlook...", log);
         }

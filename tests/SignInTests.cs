@@ -19,7 +19,7 @@ namespace Tests
         /// <summary>
         /// Signs in through the dialog as a user would, when the next request shows it.
         /// </summary>
-        public static void SignInWhenAsked(string url = null)
+        internal static void SignInWhenAsked(string url = null)
         {
             url = url ?? Server.Url;
             Ui.When<KeyCloakAuth>(dialog =>
@@ -31,7 +31,7 @@ namespace Tests
             });
         }
 
-        public static void SignOut()
+        internal static void SignOut()
         {
             Registry.CurrentUser.DeleteSubKeyTree(TokenKey, false);
             OAuthProxy.MergeAuthinticationDataToConfigurationManager();

@@ -674,6 +674,7 @@ namespace OFCI
             {
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 String responseStream = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                response.Close();
                 Hashtable map = JSON.JsonDecode(responseStream) as Hashtable;
                 result.href = (map["href"] != null) ? map["href"].ToString() : "";
                 result.userId = (map["id"] != null) ? map["id"].ToString() : "";
