@@ -67,11 +67,7 @@ namespace Tests
         [Fact]
         public void RefreshKeepsRenewsOrRefuses()
         {
-            SignOut();
-            SignInWhenAsked();
-            Service service = new Service();
-            service.SetSecurityPlugin(new OAuthSecurityPlugin());
-            service.StartRequest(HttpMethod.GET, "/ui-api/employees/me", "", "", (s, e) => { }, (s, e) => Assert.Fail("sign-in failed"));
+            Session.SignIn();
             OAuthProxy proxy = new OAuthProxy(new CallContext());
             string token = ConfigurationManager.AppSettings["accessToken"];
             string error = null;
