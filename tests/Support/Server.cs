@@ -14,7 +14,6 @@ namespace Tests.Support
     public static class Server
     {
         private static readonly object started = new object();
-        private static TmsServer.TmsServer rest, legacy;
 
         public static string Url => Start(false);
 
@@ -48,7 +47,6 @@ namespace Tests.Support
                     probe.Stop();
                     TmsServer.TmsServer server = new TmsServer.TmsServer(port, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tms-data.json"), 300, legacyShape, FeedbackFile);
                     server.Start();
-                    if (legacyShape) legacy = server; else rest = server;
                     Environment.SetEnvironmentVariable(name, server.Url);
                 }
                 return Environment.GetEnvironmentVariable(name);
