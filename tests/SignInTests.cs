@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
+using System.Globalization;
 using System.Resources;
+using System.Threading;
 using System.Windows.Forms;
 using com.torlario.tms.common;
 using com.torlario.tms.common.listener;
@@ -77,13 +79,29 @@ namespace Tests
             Assert.True(proxy.RefreshKeyCloakToken(ref error));
             Assert.Equal(token, ConfigurationManager.AppSettings["accessToken"]);
 
+            // An expiry kept from a session in the US format still holds once the user's format
+            // is German.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            ConfigurationManager.AppSettings["accessTokenExpirationUtc"] = new DateTime(2099, 1, 20).ToString();
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(proxy.RefreshKeyCloakToken(ref error));
+                Assert.Equal(token, ConfigurationManager.AppSettings["accessToken"]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
             ConfigurationManager.AppSettings["tokenServiceUrl"] = tokenService;
-            ConfigurationManager.AppSettings["accessTokenExpirationUtc"] = DateTime.UtcNow.AddSeconds(3).ToString();
+            ConfigurationManager.AppSettings["accessTokenExpirationUtc"] = DateTime.UtcNow.AddSeconds(3).ToString(CultureInfo.InvariantCulture);
             Assert.True(proxy.RefreshKeyCloakToken(ref error));
             Assert.NotEqual(token, ConfigurationManager.AppSettings["accessToken"]);
             Assert.Equal(ConfigurationManager.AppSettings["accessToken"], Registry.CurrentUser.OpenSubKey(TokenKey).GetValue("accessToken"));
 
-            ConfigurationManager.AppSettings["accessTokenExpirationUtc"] = DateTime.UtcNow.AddMinutes(-1).ToString();
+            ConfigurationManager.AppSettings["accessTokenExpirationUtc"] = DateTime.UtcNow.AddMinutes(-1).ToString(CultureInfo.InvariantCulture);
             ConfigurationManager.AppSettings["refreshToken"] = "REVOKED";
             Assert.False(proxy.RefreshKeyCloakToken(ref error));
             Assert.Equal(new ResourceManager("com.torlario.tms.security.plugin.oauth.Properties.Resources", typeof(OAuthProxy).Assembly)

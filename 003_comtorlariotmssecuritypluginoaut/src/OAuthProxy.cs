@@ -6,6 +6,7 @@ using System.Runtime.Serialization.Json;
 using System.Security.Principal;
 using System.Configuration;
 using System.Collections;
+using System.Globalization;
 using log4net;
 using System.Threading;
 using com.torlario.tms.common;
@@ -70,6 +71,7 @@ namespace com.torlario.tms.security.plugin.oauth
                     ConfigurationManager.AppSettings["tokenServiceUrl"] = key.GetValue("tokenServiceUrl", "").ToString();
                     // Falls back to the current UI language when no language was stored.
                     ConfigurationManager.AppSettings["lang"] = key.GetValue("lang", Thread.CurrentThread.CurrentUICulture.IetfLanguageTag).ToString();
+                    key.Close();
                 }
             }
             catch(Exception ex)
@@ -118,7 +120,7 @@ namespace com.torlario.tms.security.plugin.oauth
                 RegistryKey hkcu = Registry.CurrentUser;                
                 // CreateSubKey makes sure the key exists; it is then reopened writable for the
                 // SetValue calls.
-                hkcu.CreateSubKey(halogenPath);
+                hkcu.CreateSubKey(halogenPath).Close();
                 RegistryKey key = hkcu.OpenSubKey(halogenPath, true);
 
                 if (key != null)
@@ -160,11 +162,12 @@ namespace com.torlario.tms.security.plugin.oauth
                 if (ConfigurationManager.AppSettings["accessToken"] != null && ConfigurationManager.AppSettings["accessToken"].Length > 0)
                 {
                     string accessTokenExpirationUtc = ConfigurationManager.AppSettings["accessTokenExpirationUtc"];
-                    if (accessTokenExpirationUtc != null)
+                    DateTime accessTokenExpirationDateUtc;
+                    // Written and read in the invariant culture, so a change of the user's regional
+                    // format between sessions keeps it readable; an unreadable expiry counts as
+                    // expired.
+                    if (DateTime.TryParse(accessTokenExpirationUtc, CultureInfo.InvariantCulture, DateTimeStyles.None, out accessTokenExpirationDateUtc))
                     {
-                        // Parses with the current culture; this matches how the expiry is written
-                        // below with DateTime.ToString().
-                        DateTime accessTokenExpirationDateUtc = DateTime.Parse(accessTokenExpirationUtc);
                         DateTime utcNow = DateTime.UtcNow;
                         // Treats a token expiring within the next 5 seconds as expired so it does
                         // not lapse in flight. Example: expiry 12:00:04, now 11:59:59, 12:00:04 is
@@ -238,8 +241,8 @@ namespace com.torlario.tms.security.plugin.oauth
                 {
                     Hashtable RespHashTable = JSON.JsonDecode(respBody) as Hashtable;
                     // expires_in is in seconds. Example: 300 at 10:00:00 UTC stores 10:05:00.
-                    ConfigurationManager.AppSettings["accessTokenExpirationUtc"] = DateTime.UtcNow.AddSeconds(Convert.ToDouble(RespHashTable["expires_in"].ToString())).ToString();
-                    ConfigurationManager.AppSettings["accessTokenIssueDateUtc"] = DateTime.UtcNow.ToString();
+                    ConfigurationManager.AppSettings["accessTokenExpirationUtc"] = DateTime.UtcNow.AddSeconds(Convert.ToDouble(RespHashTable["expires_in"].ToString())).ToString(CultureInfo.InvariantCulture);
+                    ConfigurationManager.AppSettings["accessTokenIssueDateUtc"] = DateTime.UtcNow.ToString(CultureInfo.InvariantCulture);
                     ConfigurationManager.AppSettings["accessToken"] = RespHashTable["access_token"].ToString();
                     ConfigurationManager.AppSettings["refreshToken"] = RespHashTable["refresh_token"].ToString();
                     // Runs after the new access token is stored, so the settings fetch can use it.
@@ -312,8 +315,8 @@ namespace com.torlario.tms.security.plugin.oauth
                     if (respRequest.Method == "POST")
                     {
                         respRequest.ContentType = "application/json";
-                        // POST bodies come from the "postBody" parameter and are encoded as ASCII.
-                        byte[] postDataBytes = Encoding.ASCII.GetBytes(_currentCallContext.Parameters["postBody"]);
+                        // POST bodies come from the "postBody" parameter and are encoded as UTF-8.
+                        byte[] postDataBytes = Encoding.UTF8.GetBytes(_currentCallContext.Parameters["postBody"]);
                         respRequest.ContentLength = postDataBytes.Length;
                         using (Stream requestStream = respRequest.GetRequestStream())
                         {
