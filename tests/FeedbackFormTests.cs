@@ -28,7 +28,7 @@ namespace Tests
             return new FeedbackCentralModel
             {
                 FeedbackTypeModel = type, FeedbackTypeId = typeId, FeedbackHRef = type.href, FeedbackTypeTitle = type.text,
-                Title = "Demo on Friday", Description = Rtf
+                Title = "Démo on Friday", Description = Rtf
             };
         }
 
@@ -79,7 +79,7 @@ namespace Tests
 
             Assert.False(sendEnabledWithoutRecipient);
             JObject sent = LastFeedback();
-            Assert.Equal("Demo on Friday", (string)sent["title"]);
+            Assert.Equal("Démo on Friday", (string)sent["title"]);
             Assert.Contains("<strong>great</strong>", (string)sent["description"]);
             Assert.Equal(Server.Url + "/ui-api/feedback-types/12", (string)sent["feedbackType"]["href"]);
             Assert.Equal(Server.Url + "/ui-api/employees/1", (string)sent["author"]["href"]);
@@ -124,16 +124,25 @@ namespace Tests
         {
             Session.SignIn();
             bool searchShown = true;
+            int rowsLost = -1;
             Ui.When<FrmAddFeedback>(form =>
             {
                 searchShown = form.Controls.Find("tblUserSearchPanel", true).Length > 0;
+                TableLayoutPanel layout = Ui.Find<TableLayoutPanel>(form, "tblLayoutPanel");
+                int rows = layout.RowStyles.Count;
+                Ui.Answer("Yes");
+                Ui.Find<Button>(form, "btnClear").PerformClick();
+                rowsLost = rows - layout.RowStyles.Count;
+                Ui.Find<TextBox>(form, "txtTitle").Text = "Cleared";
                 Ui.Find<Button>(form, "btnSend").PerformClick();
             });
 
             new FeedbackCentralService(new System.Collections.Generic.Dictionary<string, string>()).showAddFeedbackDialog(Model("10", true, false, false), Me());
 
             Assert.False(searchShown);
+            Assert.Equal(0, rowsLost);
             JObject sent = LastFeedback();
+            Assert.Equal("Cleared", (string)sent["title"]);
             Assert.Equal(new[] { Server.Url + "/ui-api/employees/1" }, sent["recipients"].Select(r => (string)r["href"]));
             Assert.False((bool)sent["shared"]);
         }

@@ -405,10 +405,13 @@ namespace com.torlario.tms.feedback.view {
                         userSearchBox.Visible = false;
 
                         // BUG AMER-27846
-                        tblLayoutPanel.Controls.RemoveByKey("tblUserSearchPanel");
                         // Row 1 holds the search panel. Removing only the control would leave its
-                        // empty row in the layout, so the row style is removed too.
-                        tblLayoutPanel.RowStyles.RemoveAt(1);
+                        // empty row in the layout, so the row style is removed too, once: Clear
+                        // rebuilds the UI with the panel already gone.
+                        if (tblLayoutPanel.Controls.ContainsKey("tblUserSearchPanel")) {
+                            tblLayoutPanel.Controls.RemoveByKey("tblUserSearchPanel");
+                            tblLayoutPanel.RowStyles.RemoveAt(1);
+                        }
                         tblUserSearchPanel.Invalidate(true);
                     }
                 } else {
@@ -507,6 +510,7 @@ namespace com.torlario.tms.feedback.view {
                 } catch (Exception rtfConversionError) {
                     if (log.IsErrorEnabled) { log.Error("Failed to convert editor content from rtf to html!", rtfConversionError); }
                     MessageBox.Show(this, "Error " + rtfConversionError.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    return;
                 }
 
                 // The limit of 30000 applies to the converted HTML, so markup counts toward it,
@@ -712,9 +716,11 @@ namespace com.torlario.tms.feedback.view {
 
                     if (recipientsList != null) {
                         if (log.IsDebugEnabled) { log.Debug("Populating type ahead with " + recipientsList.Count + " users..."); }
-                        // Invoke runs the update on the UI thread, because the collection is bound
-                        // to the search box as its autocomplete source.
-                        userSearchBox.Invoke(methodInvoker = delegate() {
+                        // BeginInvoke runs the update on the UI thread, because the collection is
+                        // bound to the search box as its autocomplete source. It does not wait
+                        // while this lock is held, as the UI thread may be waiting for it in
+                        // userSearchBox_TextChanged.
+                        userSearchBox.BeginInvoke(methodInvoker = delegate() {
                             autoCompleteDataSource.Clear();
                             if (pushSuggestion) {
                                 foreach (FeedbackCentralRecipientModelRest model in recipientsList) {
@@ -760,6 +766,7 @@ namespace com.torlario.tms.feedback.view {
             try {
                 FrmAddFeedbackBackgroundWorker bgw = sender as FrmAddFeedbackBackgroundWorker;
                 if (bgw.CancellationPending) {
+                    e.Cancel = true;
                     return;
                 }
 
@@ -768,6 +775,7 @@ namespace com.torlario.tms.feedback.view {
                 // mixed in.
                 if (bgw != currentBackgroundWorker) {
                     bgw.CancelAsync();
+                    e.Cancel = true;
                     return;
                 }
      
@@ -910,7 +918,7 @@ namespace com.torlario.tms.feedback.view {
         }
 
         public void handleTypeAheadFailure(object sender, ResultEventArgs e) {
-            if (log.IsDebugEnabled) { log.Error("Failed to fetch employeesearch results for search ahead : " + e.ToString()); }
+            if (log.IsErrorEnabled) { log.Error("Failed to fetch employeesearch results for search ahead : " + e.ToString()); }
             Cursor.Current = Cursors.Arrow;
             Common.HandleFailureResponseFromRequest(sender, e);
         }
