@@ -187,6 +187,17 @@ namespace Tests
                 Ui.Pump(() => title != null);
                 Assert.Equal("Release 4.2", title);
                 Assert.True(popup.Deleted);
+
+                // A popup left through About gives its name up when the menu opens again.
+                StandInCommandBar left = popup = null;
+                toolbar.Buttons[0].Execute();
+                Ui.Pump(() => (left = popup) != null);
+                Ui.When<AboutBox>(about => about.AcceptButton.PerformClick());
+                left.Buttons[4].Execute();
+                popup = null;
+                toolbar.Buttons[0].Execute();
+                Ui.Pump(() => popup != null);
+                Assert.Single((StandInCommandBars)outlook.Explorer.CommandBars, bar => bar.Name == "feedBackTypesContextMenu");
                 outlook.Close();
             });
         }

@@ -118,11 +118,13 @@ namespace OFCI
             {
                 try
                 {
-                    RegistryKey RegKey = Registry.LocalMachine.OpenSubKey(outlookLanguageRegKey);
-                    // UILanguage is read as an integer culture identifier. A value of any other
-                    // type makes the cast throw, and the error is logged.
-                    if (RegKey != null && RegKey.GetValue("UILanguage") != null)
-                        LanguageResourcesValue = new CultureInfo((int)RegKey.GetValue("UILanguage"));
+                    using (RegistryKey RegKey = Registry.LocalMachine.OpenSubKey(outlookLanguageRegKey))
+                    {
+                        // UILanguage is read as an integer culture identifier. A value of any other
+                        // type makes the cast throw, and the error is logged.
+                        if (RegKey != null && RegKey.GetValue("UILanguage") != null)
+                            LanguageResourcesValue = new CultureInfo((int)RegKey.GetValue("UILanguage"));
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -135,9 +137,11 @@ namespace OFCI
                 // the machine-wide one.
                 try
                 {
-                    RegistryKey RegKey = Registry.CurrentUser.OpenSubKey(outlookLanguageRegKey);
-                    if (RegKey != null && RegKey.GetValue("UILanguage") != null)
-                        LanguageResourcesValue = new CultureInfo((int)RegKey.GetValue("UILanguage"));
+                    using (RegistryKey RegKey = Registry.CurrentUser.OpenSubKey(outlookLanguageRegKey))
+                    {
+                        if (RegKey != null && RegKey.GetValue("UILanguage") != null)
+                            LanguageResourcesValue = new CultureInfo((int)RegKey.GetValue("UILanguage"));
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -524,13 +528,14 @@ namespace OFCI
         {
             try
             {
+                // Deletes the key that OAuthProxy keeps the tokens in first, so that it goes even
+                // where the settings below cannot be changed.
+                OAuthProxy.DeleteAuthinticationDataFromConfigurationManager();
                 // These assignments change only the in-memory settings of this process. With
                 // siteUrl emptied, the next home menu build leaves out the disconnect item.
                 ConfigurationManager.AppSettings["siteUrl"] = "";
                 ConfigurationManager.AppSettings["accessToken"] = "";
                 ConfigurationManager.AppSettings["refreshToken"] = "";
-                // Deletes the key that OAuthProxy keeps the tokens in.
-                OAuthProxy.DeleteAuthinticationDataFromConfigurationManager();
             }
             catch (Exception ex)
             {
@@ -549,10 +554,9 @@ namespace OFCI
 
         private void addFeedBackTypeMenuItem(FeedbackTypeModel model)
         {
-            // Feedback types are keyed by their text, so two types with the same text make Add
-            // throw. That exception is not caught here; it ends populateFeedBackTypes' loop and
-            // the remaining types are left out.
-            this.buttonFeedbackModels.Add(model.text, model);
+            // Feedback types are keyed by their text, so of two types with the same text the
+            // later one stands in the menu, and the types after it are still added.
+            this.buttonFeedbackModels[model.text] = model;
             try
             {
                 // An empty image string, which includes the result of a failed icon download,
@@ -564,7 +568,7 @@ namespace OFCI
                         log.Debug("Fetching feedback type image version " + model.imageVersion);
                     }
                     // image stored as base64 encoding
-                    buttonImages.Add(model.text, Common.Base64ToImage(model.image));
+                    buttonImages[model.text] = Common.Base64ToImage(model.image);
                 }
             }
             catch (Exception ex)

@@ -90,7 +90,7 @@ namespace com.torlario.windows.outlook.plugin {
 				int majorVersion = Common.GetMajorVersion(Common.GetComponentPath());
 				if (majorVersion < 13) {
 					//allow feedback to be sent only when single email selected
-					if (selection.Count == 1) {
+					if (selection.Count >= 1) {
 						Object item = selection[1];
 						if (item is MailItem) {
                             btnFeedBackCentral.Enabled = (selection.Count <= 1);
@@ -223,6 +223,10 @@ namespace com.torlario.windows.outlook.plugin {
 				Cursor.Current = Cursors.WaitCursor;
 
 				try {
+					// The popup of an earlier opening that was dismissed, or left through help or
+					// about, still holds the name: it goes first.
+					if (ctxMenu != null)
+						ctxMenu.Delete();
 					ctxMenu = this.Application.ActiveExplorer().CommandBars.Add("feedBackTypesContextMenu", Microsoft.Office.Core.MsoBarPosition.msoBarPopup, this.missing, true);
 
 					btnFeedBackCentral.State = Microsoft.Office.Core.MsoButtonState.msoButtonUp;
