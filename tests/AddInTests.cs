@@ -189,11 +189,11 @@ namespace Tests
                 Assert.True(popup.Deleted);
 
                 // A popup left through About gives its name up when the menu opens again.
-                StandInCommandBar left = popup = null;
+                popup = null;
                 toolbar.Buttons[0].Execute();
-                Ui.Pump(() => (left = popup) != null);
+                Ui.Pump(() => popup != null);
                 Ui.When<AboutBox>(about => about.AcceptButton.PerformClick());
-                left.Buttons[4].Execute();
+                popup.Buttons[4].Execute();
                 popup = null;
                 toolbar.Buttons[0].Execute();
                 Ui.Pump(() => popup != null);
