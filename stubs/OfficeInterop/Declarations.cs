@@ -1,5 +1,5 @@
 // Stand-in for the parts of Outlook's and Office's object model (interop) that the add-in calls
-// and that 001_OFCI/src/Microsoft does not declare, in the same style. Outlook is a host program
+// and that OFCI/src/Microsoft does not declare, in the same style. Outlook is a host program
 // that cannot run here: stubs/OutlookStandIn implements these interfaces.
 //
 // Here these declarations form an ordinary interop assembly that the add-in and the stand-ins
