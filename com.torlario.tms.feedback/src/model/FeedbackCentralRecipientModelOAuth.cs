@@ -66,7 +66,7 @@ namespace com.torlario.tms.feedback.model
 			{
 				if (!String.IsNullOrEmpty(department))
 				{
-					str += " " + "[" + department + "]"; ;
+					str += " " + "[" + department + "]";
 				}
 			}
 			else if (displayByType == DisplayByType.Email)

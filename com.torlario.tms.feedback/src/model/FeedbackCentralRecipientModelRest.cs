@@ -85,9 +85,7 @@ namespace com.torlario.tms.feedback.model
 
 			// Format placeholders are {0} first, {1} middle, {2} last and {3} department, so
 			// resource strings must use these indexes.
-			String outputRecipient = String.Format(format, firstName, middleName, lastName, department);
-
-			return outputRecipient;
+			return String.Format(format, firstName, middleName, lastName, department);
 		}
 
 		/// <summary>

@@ -136,7 +136,6 @@ namespace com.torlario.tms.feedback.service {
 
                     form.FormBorderStyle = FormBorderStyle.FixedToolWindow;
                     form.StartPosition = FormStartPosition.CenterParent;
-                    form.Service = null;
                     form.Service = this.service;
                     form.ShowDialog();
                 }

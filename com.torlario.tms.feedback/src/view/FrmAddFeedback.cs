@@ -318,9 +318,7 @@ namespace com.torlario.tms.feedback.view {
             }
             // Themes without a case below keep this default colour.
             Color formBackColor = Color.FromArgb(0xE3, 0xEF, 0xFF);
-            Common.OutlookThemes colorTheme =
-                Common.GetOutlookTheme();
-            switch (colorTheme) {
+            switch (Common.GetOutlookTheme()) {
                 case Common.OutlookThemes.Silver:
                     formBackColor = Color.FromArgb(240, 240, 240);
                     break;
@@ -334,20 +332,19 @@ namespace com.torlario.tms.feedback.view {
             recipientContainer.BackColor = formBackColor;
             BackColor = formBackColor;
             tblLayoutPanel.BackColor = formBackColor;
-            tblLayoutPanel.BackColor = formBackColor;
             chkAllowEmployeeToView.ForeColor = Color.Black;
             chkAllowEmployeeToView.BackColor = formBackColor;
             chkAllowManagementView.ForeColor = Color.Black;
             chkAllowManagementView.BackColor = formBackColor;
             lblFeedbackSharedWithEmployee.ForeColor = Color.Black;
             lblFeedbackSharedWithEmployee.BackColor = formBackColor;
-            // The same cap of 200 is formatted into the warning text.
-            lblExceededMax.Text = String.Format(getLocalizedString("FrmAddRecipientLimitReachedText"), 200);
+            // The same cap is formatted into the warning text.
+            lblExceededMax.Text = String.Format(getLocalizedString("FrmAddRecipientLimitReachedText"), FeedbackCentralConstants.MAX_SELECTED_EMPLOYEES);
         }
 
         private void setupLayoutDirection() {
             RightToLeft = Common.IsRightToLeft() ? RightToLeft.Yes : RightToLeft.No;
-            RightToLeftLayout = Common.IsRightToLeft() ? true : false;
+            RightToLeftLayout = Common.IsRightToLeft();
         }
 
         private void initUiFromModel() {
@@ -491,7 +488,7 @@ namespace com.torlario.tms.feedback.view {
 
                 String htmlDescriptionToSend = "";
                 try {
-                    IRtfDocument document = RtfInterpreterTool.BuildDoc(rcEditor.RichTextBox.Rtf.ToString());
+                    IRtfDocument document = RtfInterpreterTool.BuildDoc(rcEditor.RichTextBox.Rtf);
                     RtfHtmlConverter htmlConversion = new RtfHtmlConverter(document, rtfConversionSettings);
                     htmlDescriptionToSend = htmlConversion.Convert();
 
@@ -528,7 +525,7 @@ namespace com.torlario.tms.feedback.view {
 
                 // When the type says shareAlways, the feedback is always shared and the checkboxes
                 // are ignored.
-                if (feedbackCentralModel.FeedbackTypeModel.shareAlways == true) {
+                if (feedbackCentralModel.FeedbackTypeModel.shareAlways) {
                     json.Add("shared", true);
                 } else {
                     if (chkAllowManagementView.Checked || chkAllowEmployeeToView.Checked) {
@@ -546,9 +543,9 @@ namespace com.torlario.tms.feedback.view {
                 feedbackTypeHref["href"] = feedbackCentralModel.FeedbackHRef;
                 json.Add("feedbackType", feedbackTypeHref);
 
-                Hashtable typeObj = new Hashtable();
-                typeObj["href"] = currentUser.href;
-                json.Add("author", typeObj);
+                Hashtable authorHref = new Hashtable();
+                authorHref["href"] = currentUser.href;
+                json.Add("author", authorHref);
 
                 // AMER-5609 Accessibility: VO does not allow screen reader users to view
                 // the recipients list in the Feedback content form.  Store the required href
@@ -593,16 +590,16 @@ namespace com.torlario.tms.feedback.view {
                 // suppress Ding with return
                 e.SuppressKeyPress = true;
 
-                // Recipients are capped at 200. The warning label shows once the cap is reached,
-                // and removing a recipient hides it again.
-                if (recipientContainer.Controls.Count < 200) {
+                // Recipients are capped at MAX_SELECTED_EMPLOYEES. The warning label shows once the
+                // cap is reached, and removing a recipient hides it again.
+                if (recipientContainer.Controls.Count < FeedbackCentralConstants.MAX_SELECTED_EMPLOYEES) {
                     addUserToUIList(
                         findIdForUsername(userSearchBox.Text),
                         true,
                         FeedbackCentralRecipientModelBase.DisplayByType.None);
                 }
 
-                if (recipientContainer.Controls.Count >= 200) {
+                if (recipientContainer.Controls.Count >= FeedbackCentralConstants.MAX_SELECTED_EMPLOYEES) {
                     lblExceededMax.Visible = true;
                 }
 
@@ -613,14 +610,14 @@ namespace com.torlario.tms.feedback.view {
 
         private void userSearchBox_Click(object sender, EventArgs e) {
             if (userSearchBox.Text != "") {
-                if (recipientContainer.Controls.Count < 200) {
+                if (recipientContainer.Controls.Count < FeedbackCentralConstants.MAX_SELECTED_EMPLOYEES) {
                     addUserToUIList(
                         findIdForUsername(userSearchBox.Text),
                         true,
                         FeedbackCentralRecipientModelBase.DisplayByType.None);
                 }
 
-                if (recipientContainer.Controls.Count >= 200) {
+                if (recipientContainer.Controls.Count >= FeedbackCentralConstants.MAX_SELECTED_EMPLOYEES) {
                     lblExceededMax.Visible = true;
                 }
 
@@ -709,7 +706,6 @@ namespace com.torlario.tms.feedback.view {
         void bgw_RunTypeAheadWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
             try {
                 lock (recipientsThreads) {
-                    MethodInvoker methodInvoker = null;
                     // Suggestions are always cleared, but they are refilled only when the worker
                     // was not cancelled.
                     bool pushSuggestion = !e.Cancelled;
@@ -720,7 +716,7 @@ namespace com.torlario.tms.feedback.view {
                         // bound to the search box as its autocomplete source. It does not wait
                         // while this lock is held, as the UI thread may be waiting for it in
                         // userSearchBox_TextChanged.
-                        userSearchBox.BeginInvoke(methodInvoker = delegate() {
+                        userSearchBox.BeginInvoke((MethodInvoker)delegate() {
                             autoCompleteDataSource.Clear();
                             if (pushSuggestion) {
                                 foreach (FeedbackCentralRecipientModelRest model in recipientsList) {
@@ -850,13 +846,13 @@ namespace com.torlario.tms.feedback.view {
                      * Start the request
                      */
                     try {
-                        Hashtable j = new Hashtable();
-                        j["keyword"] = filteredName;
+                        Hashtable query = new Hashtable();
+                        query["keyword"] = filteredName;
 
                         // The keyword is JSON-encoded and then URI-escaped, so its braces and
                         // quotes survive inside the query string. The result has the form
                         // url?q=<escaped json>&page=0&size=<page size>.
-                        string searchTerm = "?q=" + System.Uri.EscapeDataString(JSON.JsonEncode(j));
+                        string searchTerm = "?q=" + System.Uri.EscapeDataString(JSON.JsonEncode(query));
                         searchTerm += ("&page=" + page);
                         searchTerm += ("&size=" + FrmAddFeedbackRecipientsList.recipientsListPageSize);
 
@@ -1116,8 +1112,7 @@ namespace com.torlario.tms.feedback.view {
          *
          */
         private void showHideSendButton() {
-            bool validFeedback = isValidFeedback();
-            btnSend.Enabled = validFeedback;
+            btnSend.Enabled = isValidFeedback();
         }
 
         /// <summary>
@@ -1132,8 +1127,7 @@ namespace com.torlario.tms.feedback.view {
             {
                 if (c == btnSend && !IsShown && !btnSend.Enabled)
                 {
-                    String tip = getLocalizedString("FrmAddFeedbackMissingRequiredFieldText"); 
-                    toolTipSendBtn.Show(tip, btnSend, btnSend.Width/2, btnSend.Height/2);
+                    toolTipSendBtn.Show(getLocalizedString("FrmAddFeedbackMissingRequiredFieldText"), btnSend, btnSend.Width/2, btnSend.Height/2);
                     IsShown = true;
                 }
             }
