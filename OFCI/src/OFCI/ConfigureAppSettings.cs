@@ -141,15 +141,15 @@ namespace OFCI
 
                 // Merge the query results into our application settings
                 Configuration configuration = ConfigurationManager.OpenExeConfiguration(Assembly.GetExecutingAssembly().Location);
-                foreach (var properties in query)
+                foreach (var setting in query)
                 {
                     // If the supplied file repeats a key, the later value wins because the loop
                     // writes each match in document order.
                     foreach (string key in configuration.AppSettings.Settings.AllKeys)
                     {
-                        if (key == properties.key)
+                        if (key == setting.key)
                         {
-                            configuration.AppSettings.Settings[key].Value = properties.value;
+                            configuration.AppSettings.Settings[key].Value = setting.value;
                         }
                     }
                 }
@@ -157,14 +157,14 @@ namespace OFCI
                 // file unchanged on disk.
                 configuration.Save();
             }
-            catch (Exception b)
+            catch (Exception ex)
             {
                 if (log.IsErrorEnabled)
                 {
-                    log.Error("exception occured: ", b);
+                    log.Error("exception occured: ", ex);
                 }
 
-                MessageBox.Show("Exception occured: " + b.Message);
+                MessageBox.Show("Exception occured: " + ex.Message);
             }
         }
 

@@ -485,8 +485,6 @@ namespace OFCI
 
         public void handleConfigurationSuccessResponse(object obj, ResultEventArgs e)
         {
-            Cursor cur = Cursor.Current;
-
             try
             {
                 Cursor.Current = Cursors.WaitCursor;
@@ -499,15 +497,14 @@ namespace OFCI
             }
             finally
             {
-                // Both callbacks finish with the hand cursor rather than restoring the saved
-                // cursor.
+                // Both callbacks finish with the hand cursor rather than restoring the cursor
+                // they found.
                 Cursor.Current = Cursors.Hand;
             }
         }
 
         public void handleConfigurationFailureResponse(object obj, ResultEventArgs e)
         {
-            Cursor cur = Cursor.Current;
             try
             {
                 Cursor.Current = Cursors.WaitCursor;

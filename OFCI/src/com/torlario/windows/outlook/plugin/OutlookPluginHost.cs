@@ -43,8 +43,7 @@ namespace com.torlario.windows.outlook.plugin {
 			try {
 				if (log.IsInfoEnabled) {
 					log.Info("------------------------------------------------------------------------------------------");
-					if (log.IsInfoEnabled)
-						log.Info("Starting " + Application.Name + "...");
+					log.Info("Starting " + Application.Name + "...");
 
 					foreach (KeyValuePair<String, String> entry in this.config) {
 						log.Info("key: [" + entry.Key + "]  value: [" + entry.Value + "]");
@@ -462,7 +461,6 @@ namespace com.torlario.windows.outlook.plugin {
 
 
 		public FeedbackCentralModel getFeedbackCentralModel() {
-			FeedbackCentralModel fcm = null;
 			if (log.IsDebugEnabled)
 				log.Debug($"Building FeedbackCentralModel for {feedbackTypeModel.text} id={feedbackTypeModel.feedbackTypeId}");
 
@@ -489,9 +487,7 @@ namespace com.torlario.windows.outlook.plugin {
 				if (log.IsErrorEnabled)
 					log.Error("Failed to build feedback central model from email.", e);
 			}
-			OfciConverter ofce = new OfciConverter();
-			fcm = ofce.getFeedbackCentralModel(feedbackTypeModel, mailItem);
-			return fcm;
+			return new OfciConverter().getFeedbackCentralModel(feedbackTypeModel, mailItem);
 		}
 
 		private void clearPopup() {
