@@ -267,9 +267,8 @@ namespace com.torlario.tms.security.plugin.oauth
             {
                 KeyCloakAuth keyCloakAuth = new KeyCloakAuth();
                 keyCloakAuth.SetErrorMesage(errorMessage);
-                IntPtr winHandle = IntPtr.Zero;
                 // Uses Outlook's main window as the owner so the dialog stays in front of it.
-                winHandle = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+                IntPtr winHandle = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
                 DialogResult result = keyCloakAuth.ShowDialog(new Win32WindowWrapper(winHandle));
                 // Lets pending window messages run after the modal dialog closes, before the
                 // network call.
@@ -323,10 +322,10 @@ namespace com.torlario.tms.security.plugin.oauth
                             requestStream.Write(postDataBytes, 0, postDataBytes.Length);
                         }
                     }
-                    HttpWebResponse respToken = (HttpWebResponse)respRequest.GetResponse();
-                    StreamReader sr = new StreamReader(respToken.GetResponseStream());
+                    HttpWebResponse response = (HttpWebResponse)respRequest.GetResponse();
+                    StreamReader sr = new StreamReader(response.GetResponseStream());
                     respBody = sr.ReadToEnd();
-                    respToken.Close();
+                    response.Close();
                 }
                 catch (Exception ex)
                 {
