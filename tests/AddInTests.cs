@@ -230,7 +230,7 @@ namespace Tests
         [Fact]
         public void InstallerMergesOnlyExistingKeys()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "ofci-install-" + Guid.NewGuid());
+            string dir = Path.Combine(Path.GetTempPath(), "OFCI-Install-" + Guid.NewGuid());
             Directory.CreateDirectory(dir);
             foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory).Where(f => f.EndsWith(".dll") || f.EndsWith(".exe") || f.EndsWith(".dll.config")))
             {

@@ -1,6 +1,7 @@
 // Stand-in for the .NET Framework's InstallUtil.exe, which is Windows-only; Mono's installutil
 // runs an assembly's installers without handing them the /Name=value parameters. This one runs
-// the installers of an assembly ([RunInstaller(true)]) with those parameters in their Context:
+// the installers of an assembly ([RunInstaller(true)]) with those parameters, values as typed, in
+// their Context:
 //   mono InstallUtil.exe /SourceDir=DIR /ConfigFile=FILE OFCI.dll
 using System;
 using System.Collections;
@@ -37,8 +38,13 @@ namespace InstallUtil
                 && t.GetCustomAttributes(typeof(RunInstallerAttribute), false).Cast<RunInstallerAttribute>().Any(a => a.RunInstaller)))
             {
                 Installer installer = (Installer)Activator.CreateInstance(type);
-                // Mono's InstallContext keeps the leading '/' in the names; the .NET one drops it.
-                installer.Context = new InstallContext(null, parameters.Select(p => p.TrimStart('/', '-')).ToArray());
+                // Mono's InstallContext keeps the leading '/' in the names and lowers the case of the
+                // values; the .NET one drops the '/' and keeps each value as typed.
+                installer.Context = new InstallContext();
+                foreach (string[] pair in parameters.Select(p => p.TrimStart('/', '-').Split(new[] { '=' }, 2)))
+                {
+                    installer.Context.Parameters[pair[0]] = pair.Length > 1 ? pair[1] : "true";
+                }
                 IDictionary state = new Hashtable();
                 installer.Install(state);
                 installer.Commit(state);
